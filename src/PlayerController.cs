@@ -22,15 +22,16 @@ public class PlayerController : MonoBehaviour {
 	void Start () {
 	}
 	
-    /// <summary>
-    /// Input and movement run here, at the physics step rate.
-    /// </summary>
-    void FixedUpdate () {
+	void Update () {
 		if (Input.GetKeyDown("escape")) {
 			UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
-			return;
 		}
+	}
 
+    /// <summary>
+    /// Movement and its input run here, at the physics step rate.
+    /// </summary>
+    void FixedUpdate () {
 		int playerSpeed = speed;
         if (CnInputManager.GetButton("Jump")) {
 			// Turbo quadruples speed; the flame object is toggled only when the state changes.

@@ -44,18 +44,25 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Tick () {
-			now = ++steps * (double) dt;
+		/// <summary>A frame on which no physics step falls, as when frames come faster than the fixed step.</summary>
+		public static void Frame () {
+			Tick (false);
+		}
+
+		static void Tick (bool physics = true) {
+			if (physics) now = ++steps * (double) dt;
 			Input.Next ();
 			Each (b => {
 				if (!b.enabledSent) { b.enabledSent = true; Send (b, "OnEnable"); }
 				if (!b.started) { b.started = true; Send (b, "Start"); }
 			});
-			Each (b => Send (b, "FixedUpdate"));
-			foreach (Rigidbody body in Live<Rigidbody> ()) {
-				body.transform.position += body.velocity * dt;
+			if (physics) {
+				Each (b => Send (b, "FixedUpdate"));
+				foreach (Rigidbody body in Live<Rigidbody> ()) {
+					body.transform.position += body.velocity * dt;
+				}
+				Triggers ();
 			}
-			Triggers ();
 			Each (b => Send (b, "Update"));
 			foreach (var call in invokes.Where (i => i.at <= now + dt / 2).OrderBy (i => i.at).ToList ()) {
 				invokes.Remove (call);

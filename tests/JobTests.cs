@@ -152,6 +152,12 @@ public class JobTests {
 		Assert.Contains ("LoadScene MenuScene", log.ToString ());
 		Assert.False (Engine.running);
 		Engine.Reset ();
+		Player ();
+		Input.held.Add ("escape");
+		Engine.Frame ();
+		Engine.Step (1);
+		Assert.False (Engine.running);
+		Engine.Reset ();
 		Thing ().AddComponent<GameExitScript> ();
 		Engine.Step (1);
 		Input.held.Add ("escape");
