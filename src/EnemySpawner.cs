@@ -48,7 +48,6 @@ public class EnemySpawner : MonoBehaviour {
 	}
 
 	Quaternion getRotationToEarth () {
-		Quaternion rotation = Quaternion.LookRotation(earth.transform.position - this.transform.position);
-		return rotation;
+		return Quaternion.LookRotation(earth.transform.position - this.transform.position);
 	}
 }

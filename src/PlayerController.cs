@@ -61,11 +61,11 @@ public class PlayerController : MonoBehaviour {
 		playerRigidbody.velocity = dir * playerSpeed;
 
         playerRigidbody.transform.Rotate(
-            ((float) CnInputManager.GetAxis("Vertical")
+            (CnInputManager.GetAxis("Vertical")
 				* turnSpeed
 				* Time.deltaTime), 
 			0f,
-		    (float) -CnInputManager.GetAxis("Horizontal")
+		    -CnInputManager.GetAxis("Horizontal")
 				* turnSpeed
 				* Time.deltaTime);
 

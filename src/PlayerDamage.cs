@@ -38,10 +38,9 @@ public class PlayerDamage : MonoBehaviour {
 			GameplayManager.activateFinalCamera ();
 			Destroy(playerObject);
 		} else if (other.CompareTag("Rocket")) {
-			// Keeps the value before the decrement, so with 5 health the ship dies on the sixth
+			// Compares the value before the decrement, so with 5 health the ship dies on the sixth
 			// rocket.
-			float healthPoint = playerHP--;
-			if (healthPoint <= 0) {
+			if (playerHP-- <= 0) {
 				GameplayManager.activateFinalCamera ();
 				Destroy(playerObject);
 			}
