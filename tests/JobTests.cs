@@ -12,7 +12,7 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of shared/jobs.md (J1 to J16), then the rules they rest on: each builds the few
+/// One test a job of the game, then the rules they rest on: each builds the few
 /// objects the job needs, steps the stand-in engine and reads what the scripts produced.
 /// </summary>
 public class JobTests {
@@ -76,7 +76,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_EarthSpinsAndItsLightSweeps () {
+	public void EarthSpinsAndItsLightSweeps () {
 		GameObject earth = Thing ();
 		var rotator = earth.AddComponent<EarthRotator> ();
 		rotator.earthRenderer = earth.AddComponent<MeshRenderer> ();
@@ -97,7 +97,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_MoonOrbitsTheEarth () {
+	public void MoonOrbitsTheEarth () {
 		GameObject moon = Thing (position: new Vector3 (1100, 0, 0));
 		var rotator = moon.AddComponent<MoonRotator> ();
 		rotator.earth = Thing (position: new Vector3 (100, 0, 0));
@@ -107,7 +107,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_PlayerFliesWithTurboAndSteers () {
+	public void PlayerFliesWithTurboAndSteers () {
 		PlayerController player = Player ();
 		Engine.Step (1);
 		Near (new Vector3 (0, 0, 100), player.transform.position);
@@ -126,7 +126,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_PlayerShootsWhileFire1IsHeld () {
+	public void PlayerShootsWhileFire1IsHeld () {
 		PlayerController player = Player ();
 		player.speed = 0;
 		player.bulletSpawnPosition.transform.position = new Vector3 (0, 0, 30);
@@ -145,7 +145,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_EscapeLeavesTheGameOrQuits () {
+	public void EscapeLeavesTheGameOrQuits () {
 		Player ();
 		Input.held.Add ("escape");
 		Engine.Step (1);
@@ -167,7 +167,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_EnemiesSpawnFarOutWhileTheGameRuns () {
+	public void EnemiesSpawnFarOutWhileTheGameRuns () {
 		var spawner = Thing ().AddComponent<EnemySpawner> ();
 		spawner.earth = Thing ();
 		spawner.enemyPrefab = Inactive ("Enemy");
@@ -188,7 +188,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_EnemyClosesInAndFiresUntilGameOver () {
+	public void EnemyClosesInAndFiresUntilGameOver () {
 		GameObject enemy = Thing ("Enemy", new Vector3 (0, 0, 2500));
 		var body = enemy.AddComponent<Rigidbody> ();
 		body.velocity = new Vector3 (0, 0, -1);
@@ -215,7 +215,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_EnemyHoloLightFollowsThePlayersDistance () {
+	public void EnemyHoloLightFollowsThePlayersDistance () {
 		GameObject enemy = Thing ();
 		var light = enemy.AddComponent<EnemyLight> ();
 		light.holo = enemy.AddComponent<Light> ();
@@ -231,7 +231,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_EnemyDiesOnTheHitAfterItsHealthReachesZero () {
+	public void EnemyDiesOnTheHitAfterItsHealthReachesZero () {
 		ScoreManager.clearPlayerScore ();
 		ScoreManager.clearPlayerKills ();
 		GameObject enemy = Thing ("Enemy", radius: 100);
@@ -252,7 +252,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_ShootingTheMoonCostsAndARocketKillsIt () {
+	public void ShootingTheMoonCostsAndARocketKillsIt () {
 		ScoreManager.clearPlayerScore ();
 		GameObject moon = Thing ("Orb", radius: 300);
 		var damage = moon.AddComponent<MoonDamage> ();
@@ -280,7 +280,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_PlayerIsHitByARocketAndKilledByAnEnemy () {
+	public void PlayerIsHitByARocketAndKilledByAnEnemy () {
 		Round ();
 		PlayerDamage damage = HittablePlayer ();
 		Hit (damage.gameObject, "Rocket");
@@ -307,7 +307,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J12_RocketsTakeTheEarthsHealthAndTheBarFollows () {
+	public void RocketsTakeTheEarthsHealthAndTheBarFollows () {
 		Round ();
 		GameObject earth = Thing ("Orb", radius: 1000);
 		earth.AddComponent<EarthDamage> ();
@@ -339,7 +339,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J13_ARoundCountsTimeAndEndsWithResultsAndReports () {
+	public void ARoundCountsTimeAndEndsWithResultsAndReports () {
 		GameplayManager.setGameOver (true);
 		ScoreManager.addPlayerScore (7);
 		GameplayManager manager = Round ();
@@ -365,7 +365,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J14_EachRoundShowsTheAdLoadedBefore () {
+	public void EachRoundShowsTheAdLoadedBefore () {
 		typeof (GameplayManager).GetField ("interstitial", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		Round ();
 		Assert.Contains ("Not loaded!", log.ToString ());
@@ -379,7 +379,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J15_PlayGamesSignsInAndOpensItsUIs () {
+	public void PlayGamesSignsInAndOpensItsUIs () {
 		Thing ().AddComponent<PlayGamesManager> ();
 		Engine.Step (Engine.dt);
 		Assert.Contains ("Authenticate silent=True: signed in", log.ToString ());
@@ -411,7 +411,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J16_BigExplosionIsCopiedAndGoesAfterFiveSeconds () {
+	public void BigExplosionIsCopiedAndGoesAfterFiveSeconds () {
 		ExplosionMaker.bigExplosionParticle = Thing ("Big", prefab: true);
 		ExplosionMaker.createBigExplosion (new Vector3 (1, 2, 3));
 		GameObject explosion = Engine.objects.Single (o => o.tag == "Big");
