@@ -13,7 +13,7 @@ public class EnemyDamage : MonoBehaviour {
 	void OnTriggerEnter (Collider other) {
 		if (other.CompareTag("Bullet")) {
 			// Post-decrement compares the old value, so with enemyHP 100 the kill lands on the
-			// 101st hit, and once alone, though more bullets strike before the destroy takes effect.
+			// 101st hit, and only once, even when more bullets strike before the destroy takes effect.
 			if (enemyHP-- == 0) {
 				Destroy(gameObject);
 				createBigExplosion(transform.position);
